@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Keeps instances parented under masterObject. An object counts as free while it is inactive in
+/// the hierarchy.
+/// </summary>
+public class ObjectPooler : MonoBehaviour
+{
+	[SerializeField]
+	private GameObject masterObject;
+	[SerializeField]
+	private GameObject prefabToSpawn;
+
+	[SerializeField]
+	private int amountToStartWith;
+
+	[SerializeField]
+	private bool spawnMoreIfNecessary = true;
+
+
+	private List<GameObject> currentOjbectPool = new List<GameObject>();
+
+	private void Awake()
+	{
+		while(currentOjbectPool.Count < amountToStartWith)
+		{
+			CreateNewObject();
+		}
+	}
+
+	public GameObject GetAnObjectFromThePool()
+	{
+
+		for(var i = 0; i < currentOjbectPool.Count; i++)
+		{
+			// The returned object is still inactive. Until the caller activates it, the same
+			// object is handed out again.
+			if (!currentOjbectPool[i].activeInHierarchy)
+			{
+				return currentOjbectPool[i];
+			}
+		}
+
+		if(spawnMoreIfNecessary)
+		{
+			// amountToStartWith grows so that it keeps matching the pool size.
+			amountToStartWith++;
+			return CreateNewObject();
+		}
+
+		// Returns null when every object is in use and growth is disabled.
+		return null;
+	}
+
+
+	private GameObject CreateNewObject()
+	{
+		GameObject setupObject = Instantiate(prefabToSpawn);
+
+		setupObject.transform.parent = masterObject.transform;
+		setupObject.SetActive(false);
+		currentOjbectPool.Add(setupObject);
+
+		return setupObject;
+	}
+}
