@@ -7,6 +7,7 @@ namespace Guerilla
     /// Holds civilian and militia counts and the win/lose state. Other scripts reach it through
     /// Instance, which is set in Awake so that their Start methods can use it.
     /// </summary>
+    [DefaultExecutionOrder(100)]
     public class GameManager : MonoBehaviour
     {
 
