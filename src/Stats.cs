@@ -24,12 +24,12 @@ public class Stats : MonoBehaviour
     }
 
     /// <summary>
-    /// Damage applies only between hostile tags and while not immune. A roll of 0..99 below
-    /// percentageToHit hits, so 100 always hits and 0 never does.
+    /// Damage applies only between hostile tags and while alive and not immune, so an agent is
+    /// killed once. A roll of 0..99 below percentageToHit hits, so 100 always hits and 0 never does.
     /// </summary>
     public void PerformCombatCheck(Stats attacker)
     {
-        if(AreHostile(this, attacker) && !immute)
+        if(AreHostile(this, attacker) && !immute && IsAlive())
         {
             int randAttackOutcome = UnityEngine.Random.Range(0, 100);
             if (randAttackOutcome < attacker.percentageToHit)
