@@ -53,17 +53,15 @@ namespace UnityEngine
     {
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
-        static List<T> Active<T>() => GameObject.world.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToList();
-
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) =>
-            Active<Collider>().Where(c => (layerMask >> c.gameObject.layer & 1) != 0
+            GameObject.Active<Collider>().Where(c => (layerMask >> c.gameObject.layer & 1) != 0
                 && Vector3.Distance(position, c.transform.position) <= radius + c.reach).ToArray();
 
         /// <summary>Moves the bodies, then tells colliders that began or ceased to overlap.</summary>
         internal static void Step()
         {
-            Active<Rigidbody>().ForEach(body => body.Step());
-            List<Collider> all = Active<Collider>();
+            GameObject.Active<Rigidbody>().ForEach(body => body.Step());
+            List<Collider> all = GameObject.Active<Collider>();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)
@@ -97,8 +95,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public static Camera[] allCameras =>
-            GameObject.world.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Camera>()).Where(c => c.enabled).ToArray();
+        public static Camera[] allCameras => GameObject.Active<Camera>().Where(c => c.enabled).ToArray();
     }
 
     public class Animator : Behaviour { }
