@@ -151,6 +151,8 @@ public static class Scenes
     /// <summary>One line of what the screen shows.</summary>
     public static string Status()
     {
+        // The scenes that Develop loads appear in the second frame.
+        if (counters == null) return "loading";
         var shown = new[] { startScreen, victoryScreen, deathScreen }.Where(s => s.activeSelf).Select(s => s.name);
         int dark = windows.Count(w => w.materials[0].GetColor("_EmissionColor").Equals(Color.black));
         return $"converted {counters[0].text} remaining {counters[1].text} militia {counters[2].text} pool {counters[3].text}"

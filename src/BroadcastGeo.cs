@@ -29,7 +29,7 @@ public float geometryVerticalOffset;
 			elem.transform.position=target.position+new Vector3(0, geometryHeight, geometryVerticalOffset);
 			}
 			// Shown only while the VanController on this same object reports broadcasting.
-			elem.gameObject.SetActive(GetComponent<VanController>().isBroadcasting);
+			if (elem) elem.gameObject.SetActive(GetComponent<VanController>().isBroadcasting);
 		}
 	// update light intensity
 	float intensity=3.0f;

@@ -101,9 +101,8 @@ public class SoundManager : MonoBehaviour
         // A spatial blend of 1 makes the sound fully 3D, so it fades with distance from the
         // listener.
         audioSource.spatialBlend = 1;
-        // Multiplies the source's current volume, so repeated calls on the same source compound.
-        // For example, 0.5 applied twice gives 0.25.
-        audioSource.volume *= sfxVolume * soundVolumeMultiplier;
+        // Sets the source's volume for this call, so repeated calls on the same source keep it.
+        audioSource.volume = sfxVolume * soundVolumeMultiplier;
         audioSource.PlayOneShot(clip);
         return true;
     }

@@ -18,7 +18,7 @@ public class GameTests
     {
         UnityEngine.Random.InitState(7);
         Scenes.Start();
-        Run(1);
+        Run(2);
     }
 
     static void Run(int frames, bool fire = false, float vertical = 0, float horizontal = 0, KeyCode? key = null)
@@ -139,7 +139,7 @@ public class GameTests
         Assert.Equal(32, Game.remainingCiviliansCount);
         GameManager ended = Game;
         Run(1, fire: true);
-        Run(1);
+        Run(2);
         Assert.NotSame(ended, Game);
         Assert.True(Scenes.startScreen.activeSelf);
         Assert.False(Scenes.victoryScreen.activeSelf);
@@ -358,7 +358,7 @@ public class GameTests
     }
 
     [Fact]
-    public void PlayingASoundFailsWithoutAClipOrASourceAndCompoundsTheVolume()
+    public void PlayingASoundFailsWithoutAClipOrASourceAndSetsTheVolume()
     {
         var silent = new GameObject("Silent");
         var speaker = new GameObject("Speaker");
@@ -368,7 +368,7 @@ public class GameTests
         Assert.False(SoundManager.Instance.PlaySoundOnObject((AudioClip)null, speaker));
         Assert.True(SoundManager.Instance.PlaySoundOnObject("Sfx/Police_Scanner-ScanMan-1157209815", speaker, 0.5f));
         Assert.True(SoundManager.Instance.PlaySoundOnObject("Sfx/Police_Scanner-ScanMan-1157209815", speaker, 0.5f));
-        Assert.Equal(0.25f, speaker.GetComponent<AudioSource>().volume);
+        Assert.Equal(0.5f, speaker.GetComponent<AudioSource>().volume);
     }
 
     [Fact]

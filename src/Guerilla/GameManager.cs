@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -7,7 +8,6 @@ namespace Guerilla
     /// Holds civilian and militia counts and the win/lose state. Other scripts reach it through
     /// Instance, which is set in Awake so that their Start methods can use it.
     /// </summary>
-    [DefaultExecutionOrder(100)]
     public class GameManager : MonoBehaviour
     {
 
@@ -66,8 +66,11 @@ namespace Guerilla
         }
 
         // Start is called before the first frame update
-        void Start()
+        IEnumerator Start()
         {
+            // The scenes loaded in Awake appear in the next frame, where the van is found and the
+            // buildings' Start sets their population, so wait for it.
+            yield return null;
             playerLogic = FindObjectOfType<VanController>();
             // Must run before remaining is copied from total. It adds with +=, so a second call
             // would double the total. Every object tagged "Building" needs a CrowdSpawning
@@ -80,15 +83,15 @@ namespace Guerilla
         // Update is called once per frame
         void Update()
         {
-            // GetButton is true on every frame the button is held, so each branch acts on the
-            // first held frame.
-            if (waitForUserInput && Input.GetButton("Fire1"))
+            // GetButtonDown is true only on the frame of a press, so a press still held when the
+            // game ends neither restarts it nor leaves the next start screen.
+            if (waitForUserInput && Input.GetButtonDown("Fire1"))
             {
                 waitForUserInput = false;
                 Time.timeScale = 1;
                 UIManager.Instance.HideStartScreen();
             }
-            else if (gameEnded && Input.GetButton("Fire1"))
+            else if (gameEnded && Input.GetButtonDown("Fire1"))
             {
                 RestartGame();
             }

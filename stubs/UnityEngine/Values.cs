@@ -122,17 +122,20 @@ namespace UnityEngine
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         static readonly HashSet<string> buttons = new HashSet<string>();
         internal static HashSet<KeyCode> keys = new HashSet<KeyCode>();
+        internal static HashSet<string> pressed = new HashSet<string>();
 
         public static float GetAxis(string axis) => axes.TryGetValue(axis, out float value) ? value : 0;
         public static bool GetButton(string button) => buttons.Contains(button);
+        public static bool GetButtonDown(string button) => pressed.Contains(button);
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
         public static void SetAxis(string axis, float value) => axes[axis] = value;
         public static void PressKey(KeyCode key) => keys.Add(key);
 
         public static void SetButton(string button, bool held)
         {
-            if (held) buttons.Add(button);
-            else buttons.Remove(button);
+            // A button held after a release counts as pressed in the next frame only.
+            if (held && buttons.Add(button)) pressed.Add(button);
+            else if (!held) buttons.Remove(button);
         }
     }
 
