@@ -81,7 +81,7 @@ public class CrowdSpawning : MonoBehaviour
         {
             // The integer Random.Range excludes its max, so every exit can be picked. At least one
             // exit is required.
-            CrowdSpawningRules.Instance.SpawnCrowdFromChosenExist(exitPoints[Random.Range(0, exitPoints.Count)]);
+            CrowdSpawningRules.Instance.SpawnCrowdFromChosenExit(exitPoints[Random.Range(0, exitPoints.Count)]);
             
             // Each spawn counts as one person
             currentPopulation--;

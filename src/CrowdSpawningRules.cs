@@ -80,7 +80,7 @@ public class CrowdSpawningRules : MonoBehaviour
 	/// Creates a new crowd at the exit's position. Each call counts exactly one civilian as
 	/// converted, whatever the prefab contains.
 	/// </summary>
-	public void SpawnCrowdFromChosenExist(Transform exit)
+	public void SpawnCrowdFromChosenExit(Transform exit)
 	{
 		var crowd = Instantiate(crowdPrefab);
 		crowd.transform.position = exit.position;

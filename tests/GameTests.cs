@@ -50,7 +50,7 @@ public class GameTests
     {
         var exit = new GameObject("Exit");
         exit.transform.position = position;
-        CrowdSpawningRules.Instance.SpawnCrowdFromChosenExist(exit.transform);
+        CrowdSpawningRules.Instance.SpawnCrowdFromChosenExit(exit.transform);
         return Tagged("Civilian").Last();
     }
 
@@ -129,10 +129,10 @@ public class GameTests
         ParkBesideTheBuildings();
         for (int frame = 0; frame < 1000 && Game.convertedCiviliansCount < 6; frame++) Run(1, fire: true);
         Transform exit = Tagged("Building")[0].transform.GetChild(0);
-        CrowdSpawningRules.Instance.SpawnCrowdFromChosenExist(exit);
+        CrowdSpawningRules.Instance.SpawnCrowdFromChosenExit(exit);
         Run(1);
         Assert.False(Scenes.victoryScreen.activeSelf);
-        CrowdSpawningRules.Instance.SpawnCrowdFromChosenExist(exit);
+        CrowdSpawningRules.Instance.SpawnCrowdFromChosenExit(exit);
         Run(10);
         Assert.True(Scenes.victoryScreen.activeSelf);
         Assert.Equal(40, Game.totalCiviliansCount);
