@@ -19,11 +19,11 @@ public class ObjectPooler : MonoBehaviour
 	private bool spawnMoreIfNecessary = true;
 
 
-	private List<GameObject> currentOjbectPool = new List<GameObject>();
+	private List<GameObject> currentObjectPool = new List<GameObject>();
 
 	private void Awake()
 	{
-		while(currentOjbectPool.Count < amountToStartWith)
+		while(currentObjectPool.Count < amountToStartWith)
 		{
 			CreateNewObject();
 		}
@@ -32,13 +32,13 @@ public class ObjectPooler : MonoBehaviour
 	public GameObject GetAnObjectFromThePool()
 	{
 
-		for(var i = 0; i < currentOjbectPool.Count; i++)
+		for(var i = 0; i < currentObjectPool.Count; i++)
 		{
 			// The returned object is still inactive. Until the caller activates it, the same
 			// object is handed out again.
-			if (!currentOjbectPool[i].activeInHierarchy)
+			if (!currentObjectPool[i].activeInHierarchy)
 			{
-				return currentOjbectPool[i];
+				return currentObjectPool[i];
 			}
 		}
 
@@ -60,7 +60,7 @@ public class ObjectPooler : MonoBehaviour
 
 		setupObject.transform.parent = masterObject.transform;
 		setupObject.SetActive(false);
-		currentOjbectPool.Add(setupObject);
+		currentObjectPool.Add(setupObject);
 
 		return setupObject;
 	}
