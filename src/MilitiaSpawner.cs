@@ -17,17 +17,17 @@ public class MilitiaSpawner : MonoBehaviour
     /// </summary>
     public void Spawn(AudioClip clip = null, float sfxVolume = 1)
     {
-        GameObject temp = Instantiate(militiaPrefab, new Vector3(transform.position.x, transform.position.y, transform.position.z), Quaternion.identity);
+        GameObject militia = Instantiate(militiaPrefab, transform.position, Quaternion.identity);
 
         if(clip)
         {
-            SoundManager.Instance.PlaySoundOnObject(clip, temp, sfxVolume);
+            SoundManager.Instance.PlaySoundOnObject(clip, militia, sfxVolume);
         }
         else
         {
             // Without a clip, a fallback is loaded from Resources by path. If it is missing,
             // nothing plays.
-            SoundManager.Instance.PlaySoundOnObject("Sfx/Police_Scanner-ScanMan-1157209815", temp, sfxVolume);
+            SoundManager.Instance.PlaySoundOnObject("Sfx/Police_Scanner-ScanMan-1157209815", militia, sfxVolume);
         }
 
         Guerilla.GameManager.Instance.MilitiaSpawned();
