@@ -11,7 +11,7 @@ public class WindowLightController : MonoBehaviour
     private CrowdSpawning crowdSpawning;
 
 
-    private float lastCrowdCapacity;
+    private float lastCrowdPopulation;
     private float initLightsNumber;
 
     List<Renderer> chosenBuildingRenderes = new List<Renderer>();
@@ -22,14 +22,14 @@ public class WindowLightController : MonoBehaviour
 
         // Stored once so the target count keeps using the starting size while the list shrinks.
         initLightsNumber = windowTransforms.Count;
-        foreach (Transform transform in windowTransforms)
+        foreach (Transform windowTransform in windowTransforms)
         {
-            MeshRenderer renderer = transform.GetComponent<MeshRenderer>();
+            MeshRenderer renderer = windowTransform.GetComponent<MeshRenderer>();
 
             chosenBuildingRenderes.Add(renderer);
         }
 
-        lastCrowdCapacity = crowdSpawning.GetCurrentPopulation();
+        lastCrowdPopulation = crowdSpawning.GetCurrentPopulation();
     }
 
 	void TurnOffSomeLights(List<Renderer> renderers)
@@ -47,15 +47,15 @@ public class WindowLightController : MonoBehaviour
 
 	void Update ()
     {
-        if (lastCrowdCapacity != crowdSpawning.GetCurrentPopulation())
+        if (lastCrowdPopulation != crowdSpawning.GetCurrentPopulation())
         {
             List<Renderer> selectedRenderers = new List<Renderer>();
 
-            // Integer counts are cast first so the division is not truncated to 0.
-            float ratio = ((float)crowdSpawning.GetCurrentPopulation() / (float)crowdSpawning.GetTotalPopulation());
+            // The current count is cast first so the division is not truncated to 0.
+            float ratio = ((float)crowdSpawning.GetCurrentPopulation() / crowdSpawning.GetTotalPopulation());
             // Target lit count, e.g. 40 windows at 3 of 4 people gives 30, so 10 more go dark when
             // the pool still has 40.
-            float currentLightsNumber =(int)(initLightsNumber) * ratio;
+            float currentLightsNumber =initLightsNumber * ratio;
 
             float lightsToBeTurnedOff = chosenBuildingRenderes.Count - currentLightsNumber;
 
@@ -72,7 +72,7 @@ public class WindowLightController : MonoBehaviour
             TurnOffSomeLights(selectedRenderers);
         }
 
-        lastCrowdCapacity = crowdSpawning.GetCurrentPopulation();
+        lastCrowdPopulation = crowdSpawning.GetCurrentPopulation();
 
     }
 }
