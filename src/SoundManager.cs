@@ -69,8 +69,7 @@ public class SoundManager : MonoBehaviour
 
     public bool PlaySoundOnObject(string soundName, GameObject obj, float sfxVolume = 1)
     {
-        AudioClip clip = null;
-        clip = (AudioClip)Resources.Load(soundName, typeof(AudioClip));
+        AudioClip clip = (AudioClip)Resources.Load(soundName, typeof(AudioClip));
         // Returns false when Resources has no clip at that path.
         if(clip == null)
         {
@@ -81,9 +80,8 @@ public class SoundManager : MonoBehaviour
     }
     public bool PlaySoundOnObject(AudioClip clip, GameObject obj, float sfxVolume = 1)
     {
-        AudioSource audioSource = null;
         // Searches the object itself and then its children.
-        audioSource = obj.GetComponentInChildren<AudioSource>();
+        AudioSource audioSource = obj.GetComponentInChildren<AudioSource>();
 
         if (audioSource == null) {
             audioSource = obj.GetComponent<AudioSource>();

@@ -120,7 +120,7 @@ namespace Guerilla
 
             // Win once remaining falls to the ratio of the total. For example, with 100 civilians
             // and a ratio of 0.8, the win comes when remaining reaches 80, after 20 conversions.
-            if((float)remainingCiviliansCount <= totalCiviliansCount * civilianVictoryRatio)
+            if(remainingCiviliansCount <= totalCiviliansCount * civilianVictoryRatio)
             {
                 WinGame();
             }
